@@ -1,0 +1,54 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using NCMB;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+public class ButtonRanking : Token
+{
+    public void OnClick()
+    {
+        SoundPlayer.instance.playSE("decisionSE");
+        base.StartCoroutine("GetScore");
+    }
+
+    private IEnumerator GetScore()
+    {
+        yield return base.StartCoroutine(TimeUtil.WaitForSecondsIgnoreTimeScale(0.3f));
+        UnityEngine.Object.Instantiate((GameObject)Resources.Load("Prefabs/RankingUI"));
+        NCMBQuery<NCMBObject> query = new NCMBQuery<NCMBObject>("Score");
+        // Only scores under 599 are listed. Sign-up stores 600, so accounts without a clear stay
+        // off the board.
+        query.WhereLessThan("Score", 599);
+        query.OrderByAscending("Score");
+        query.Limit = 3;
+        query.FindAsync(delegate(List<NCMBObject> objList, NCMBException e)
+        {
+            if (e != null)
+            {
+                return;
+            }
+            // Fills rows 1Name/1Score through 3Name/3Score from objList, which must therefore hold
+            // three entries.
+            for (int i = 1; i <= 3; i++)
+            {
+                GameObject.Find(string.Concat(new object[] { i, "Name" })).GetComponent<Text>().text = Convert.ToString(objList[i - 1]["Name"]);
+                GameObject.Find(string.Concat(new object[] { i, "Score" })).GetComponent<Text>().text = this.FormatScore(Convert.ToInt32(objList[i - 1]["Score"]));
+            }
+        });
+        yield break;
+    }
+
+    /// <summary>
+    /// Score is in seconds, so 125 becomes "02:05".
+    /// </summary>
+    private string FormatScore(int Score)
+    {
+        int num = Score / 60;
+        int num2 = Score - num * 60;
+        return num.ToString("00") + ":" + num2.ToString("00");
+    }
+}
