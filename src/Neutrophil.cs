@@ -60,7 +60,7 @@ public class Neutrophil : Token
         if (timeleft <= 0.0f)
         {
             timeleft = lifespan;
-            this.m_speed -= lifespan;
+            this.m_speed -= m_attenuation;
             for (int i = 0; i < 10; i++)
             {
                 ToxinParticle.Add(this.X, this.Y);

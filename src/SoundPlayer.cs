@@ -7,6 +7,12 @@ using UnityEngine;
 /// </summary>
 public class SoundPlayer
 {
+    // The scripts call SoundPlayer.instance; the one shared object is Singleton's.
+    public static SoundPlayer instance
+    {
+        get { return Singleton<SoundPlayer>.instance; }
+    }
+
     // サウンドを鳴らすためだけに生成するオブジェクトへの参照
     GameObject soundPlayerObj;
 
