@@ -110,7 +110,7 @@ namespace NCMB
             foreach (KeyValuePair<string, JsonElement> field in record)
             {
                 JsonElement value = field.Value;
-                read[field.Key] = value.ValueKind == JsonValueKind.Number ? (value.TryGetInt64(out long whole) ? whole : value.GetDouble())
+                read[field.Key] = value.ValueKind == JsonValueKind.Number ? (value.TryGetInt64(out long whole) ? (object)whole : value.GetDouble())
                     : value.ValueKind == JsonValueKind.String ? value.GetString() : null;
             }
             return read;
