@@ -36,9 +36,9 @@ public class Bacteria : Token
                 }
             }
             this.dividetimeleft -= UnityEngine.Time.deltaTime;
-            // Division needs an expired timer, no touching bacteria, and at most maxbacteria
+            // Division needs an expired timer, no touching bacteria, and fewer than maxbacteria
             // alive. That count includes this one.
-            if (this.dividetimeleft <= 0.0 && this.candivide && UnityEngine.GameObject.FindGameObjectsWithTag("Bacteria").Length <= Bacteria.maxbacteria)
+            if (this.dividetimeleft <= 0.0 && this.candivide && UnityEngine.GameObject.FindGameObjectsWithTag("Bacteria").Length < Bacteria.maxbacteria)
             {
                 this.dividetimeleft = this.divspan;
                 // Integer Range(0, 99) yields 0 to 98, so a divisionrate of 49 splits on 50 of 99

@@ -31,9 +31,9 @@ public class ButtonRanking : Token
             {
                 return;
             }
-            // Fills rows 1Name/1Score through 3Name/3Score from objList, which must therefore hold
-            // three entries.
-            for (int i = 1; i <= 3; i++)
+            // Fills rows 1Name/1Score through 3Name/3Score from objList; rows without a score stay
+            // as they are.
+            for (int i = 1; i <= Math.Min(3, objList.Count); i++)
             {
                 GameObject.Find(string.Concat(new object[] { i, "Name" })).GetComponent<Text>().text = Convert.ToString(objList[i - 1]["Name"]);
                 GameObject.Find(string.Concat(new object[] { i, "Score" })).GetComponent<Text>().text = this.FormatScore(Convert.ToInt32(objList[i - 1]["Score"]));

@@ -21,8 +21,10 @@ public class ButtonSignUp : Token
             UserName = id,
             Password = password
         };
+        bool answered = false;
         ncmbuser.SignUpAsync(delegate(NCMBException e)
         {
+            answered = true;
             if (e == null)
             {
                 NCMBObject ncmbobject = new NCMBObject("Score");
@@ -39,8 +41,11 @@ public class ButtonSignUp : Token
                 GameObject.Find("Error").GetComponent<Text>().text = e.ErrorMessage;
             }
         });
-        // Login begins right after SignUpAsync is issued, without waiting for the sign-up
-        // callback.
+        // Login begins once the sign-up callback has run, so a new account exists by then.
+        while (!answered)
+        {
+            yield return null;
+        }
         ButtonLogin buttonLogin = new ButtonLogin();
         yield return base.StartCoroutine(buttonLogin.Login(id, password));
         yield break;

@@ -20,7 +20,8 @@ public class GameController : Token
     public float createnum;
     public static string difficulty;
     public float xMin, xMax, yMin, yMax;
-    private int HighScore;
+    // With no time recorded yet, any time is lower.
+    private int HighScore = int.MaxValue;
     [SerializeField]
     private GameObject pauseUIPrefab;
     public static GameObject pauseUIInstance;

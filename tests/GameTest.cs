@@ -65,13 +65,13 @@ public abstract class GameTest : IDisposable
 
     protected static Vector4 Icon(string name) => GameObject.Find(name).GetComponent<Image>().material.GetVector("_HSLAAdjust");
 
-    protected static void SignUp(string name, string password, int score)
+    protected static void SignUp(string name, string password, int? score)
     {
         new NCMBUser { UserName = name, Password = password }.SignUpAsync(e => Assert.Null(e));
         AddScore(name, score);
     }
 
-    protected static void AddScore(string name, int score)
+    protected static void AddScore(string name, int? score)
     {
         NCMBObject record = new NCMBObject("Score");
         record["Name"] = name;

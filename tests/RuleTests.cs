@@ -69,12 +69,12 @@ public class RuleTests : GameTest
         Field();
         Bacteria.divisionrate = 99f;
         Bacteria.maxbacteria = 4f;
-        foreach (float x in new[] { -6f, -2f, 2f, 6f })
+        foreach (float x in new[] { -6f, 0f, 6f })
         {
             Bacteria.Add(x, 0f);
         }
         Engine.Run(1);
-        Assert.Equal(5, Count("Bacteria"));
+        Assert.Equal(4, Count("Bacteria"));
     }
 
     [Fact]
@@ -178,7 +178,8 @@ public class RuleTests : GameTest
     [Theory]
     [InlineData(600, 2)]
     [InlineData(1, 1)]
-    public void ASpeedRunPostsItsTimeOnlyWhenLower(int before, int after)
+    [InlineData(null, 2)]
+    public void ASpeedRunPostsItsTimeOnlyWhenLower(int? before, int after)
     {
         SignUp("alice", "secret", before);
         ButtonSignUp.currentPlayerName = "alice";
@@ -202,6 +203,7 @@ public class RuleTests : GameTest
         AddScore("c", 598);
         Do("click Ranking", "wait 0.4");
         Assert.Equal(new[] { "b", "c", "" }, new[] { "1Name", "2Name", "3Name" }.Select(Text));
+        Assert.DoesNotContain("Exception", Output);
     }
 
     [Theory]
