@@ -15,9 +15,9 @@ public class AntibodyParticle : Token
     private void Start()
     {
         this.startpoint = base.transform.position;
-        float value = UnityEngine.Random.Range(0, 359);
-        float num = UnityEngine.Random.Range(this.rdmin, this.rdmax);
-        this.SetVelocity(value, num);
+        float direction = UnityEngine.Random.Range(0, 359);
+        float speed = UnityEngine.Random.Range(this.rdmin, this.rdmax);
+        this.SetVelocity(direction, speed);
     }
 
     private void FixedUpdate()

@@ -14,19 +14,19 @@ public class Bcell : Token
     /// </summary>
     private Vector3 Sumvector(string trgt)
     {
-        Vector3 a = new Vector3(0f, 0f, 0f);
+        Vector3 sum = new Vector3(0f, 0f, 0f);
         Vector3 position = base.transform.position;
-        foreach (GameObject targetToken in GameObject.FindGameObjectsWithTag(trgt))
+        foreach (GameObject target in GameObject.FindGameObjectsWithTag(trgt))
         {
-            if (targetToken.layer != LayerMask.NameToLayer("Antibodied"))
+            if (target.layer != LayerMask.NameToLayer("Antibodied"))
             {
-                Vector3 vector2 = targetToken.transform.position - position;
-                float sqrMagnitude = vector2.sqrMagnitude;
-                vector2 *= (1f / Mathf.Pow(sqrMagnitude, 2f));
-                a += vector2;
+                Vector3 diff = target.transform.position - position;
+                float sqrMagnitude = diff.sqrMagnitude;
+                diff *= (1f / Mathf.Pow(sqrMagnitude, 2f));
+                sum += diff;
             }
         }
-        return a;
+        return sum;
     }
 
     private GameObject Clone(GameObject cln)
@@ -53,9 +53,9 @@ public class Bcell : Token
             {
                 // Normalizing gives a steady m_speed per second whatever the target count. With no
                 // targets the sum is zero and the cell stays put.
-                Vector3 a = this.Sumvector("Bacteria").normalized * this.m_speed;
-                a *= UnityEngine.Time.deltaTime;
-                base.transform.position += a;
+                Vector3 velocity = this.Sumvector("Bacteria").normalized * this.m_speed;
+                velocity *= UnityEngine.Time.deltaTime;
+                base.transform.position += velocity;
             }
             this.timeleft -= UnityEngine.Time.deltaTime;
             // Every lifespan seconds it loses m_attenuation life and releases ten antibody

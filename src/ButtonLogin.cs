@@ -8,10 +8,10 @@ public class ButtonLogin : Token
 {
     public void OnClick()
     {
-        string text = GameObject.Find("NameInputField").GetComponent<InputField>().text;
-        string text2 = GameObject.Find("PassInputField").GetComponent<InputField>().text;
+        string id = GameObject.Find("NameInputField").GetComponent<InputField>().text;
+        string password = GameObject.Find("PassInputField").GetComponent<InputField>().text;
         SoundPlayer.instance.playSE("decisionSE");
-        base.StartCoroutine(this.Login(text, text2));
+        base.StartCoroutine(this.Login(id, password));
     }
 
     public IEnumerator Login(string id, string password)

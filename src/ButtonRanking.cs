@@ -47,8 +47,8 @@ public class ButtonRanking : Token
     /// </summary>
     private string FormatScore(int Score)
     {
-        int num = Score / 60;
-        int num2 = Score - num * 60;
-        return num.ToString("00") + ":" + num2.ToString("00");
+        int minutes = Score / 60;
+        int seconds = Score - minutes * 60;
+        return minutes.ToString("00") + ":" + seconds.ToString("00");
     }
 }

@@ -7,10 +7,10 @@ public class ButtonSignUp : Token
 {
     public void OnClick()
     {
-        string text = GameObject.Find("NameInputField").GetComponent<InputField>().text;
-        string text2 = GameObject.Find("PassInputField").GetComponent<InputField>().text;
+        string id = GameObject.Find("NameInputField").GetComponent<InputField>().text;
+        string password = GameObject.Find("PassInputField").GetComponent<InputField>().text;
         SoundPlayer.instance.playSE("decisionSE");
-        base.StartCoroutine(this.SignUp(text, text2));
+        base.StartCoroutine(this.SignUp(id, password));
     }
 
     public IEnumerator SignUp(string id, string password)

@@ -13,9 +13,9 @@ public class DestroyParticle : Token
         this.startpoint = base.transform.position;
         // Picks a random heading in whole degrees and a speed between rdmin and rdmax from the
         // prefab.
-        float value = UnityEngine.Random.Range(0, 359);
-        float num = UnityEngine.Random.Range(this.rdmin, this.rdmax);
-        this.SetVelocity(value, num);
+        float direction = UnityEngine.Random.Range(0, 359);
+        float speed = UnityEngine.Random.Range(this.rdmin, this.rdmax);
+        this.SetVelocity(direction, speed);
     }
 
     private void FixedUpdate()

@@ -13,7 +13,7 @@ public class GameController : Token
     /// Counts spawn bursts so far. The clear check needs it above zero, so an empty field before
     /// the first burst is not taken as a win.
     /// </summary>
-    public static int i;
+    public static int burstCount;
     float timeleft;
     public float span;
     public float createtime;
@@ -40,7 +40,7 @@ public class GameController : Token
     {
         // Statics keep their values across scene loads, so the burst count and the clock are reset
         // on every start.
-        i = 0;
+        burstCount = 0;
         Timer.minute = 2;
         Timer.seconds = 0;
         Timer.CountDown = true;
@@ -111,7 +111,7 @@ public class GameController : Token
         // there are createtime bursts, span seconds apart. Example: span 2, createtime 10 and
         // createnum 3 give 30 bacteria over about 18 s.
         timeleft -= Time.deltaTime;
-        if (timeleft <= 0.0f && i < createtime)
+        if (timeleft <= 0.0f && burstCount < createtime)
         {
             timeleft = span;
 
@@ -127,7 +127,7 @@ public class GameController : Token
                 float rdy = y + Random.Range(-0.2f, 0.2f);
                 Bacteria.Add(rdx, rdy);
             }
-            i++;
+            burstCount++;
         }
     }
 
@@ -139,7 +139,7 @@ public class GameController : Token
             // ゲームクリア判定
             if (GameObject.FindGameObjectsWithTag("Bacteria").Length == 0
                 && gameclearUIInstance == null
-                && i != 0)
+                && burstCount != 0)
             {
                 // Update keeps running at timeScale 0, so the null check on the UI instance stops
                 // this from firing every frame. Audio is not paused by timeScale, so effects and
@@ -169,7 +169,7 @@ public class GameController : Token
             // ゲームクリア判定
             if (GameObject.FindGameObjectsWithTag("Bacteria").Length == 0
                 && gameclearUIInstance == null
-                && i != 0)
+                && burstCount != 0)
             {
                 StopAllSE();
                 GameObject.Find("Canvas").GetComponent<AudioSource>().Stop();

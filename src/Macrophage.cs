@@ -68,8 +68,8 @@ public class Macrophage : Token
         {
             // Maps speed to a saturation shift. Example: speed 1.0 gives 0, 0.4 gives -0.6, and 0
             // gives -1, which is fully grey.
-            float color = (-1.0f + this.m_speed);
-            GetComponent<Renderer>().material.SetVector("_HSLAAdjust", new Vector4(0.0f, color, 0.0f, 0.0f));
+            float saturation = -1.0f + this.m_speed;
+            GetComponent<Renderer>().material.SetVector("_HSLAAdjust", new Vector4(0.0f, saturation, 0.0f, 0.0f));
         }
         if (this.m_speed <= 0.1f && GameController.difficulty == "Tutorial")
         {

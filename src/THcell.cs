@@ -22,7 +22,7 @@ public class THcell : Token
     GameObject FindSlowestTarget(string trgt)
     {
         GameObject[] gameObjects = GameObject.FindGameObjectsWithTag(trgt);
-        GameObject closest = null;
+        GameObject slowestTarget = null;
         float slowest = Mathf.Infinity;
 
         foreach (GameObject go in gameObjects)
@@ -32,15 +32,15 @@ public class THcell : Token
             if (go.layer != LayerMask.NameToLayer("Targeted"))
             {
                 // Assumes every object tagged Macrophage carries a Macrophage component.
-                var m_speed = go.GetComponent<Macrophage>().m_speed;
-                if (m_speed < slowest)
+                var speed = go.GetComponent<Macrophage>().m_speed;
+                if (speed < slowest)
                 {
-                    closest = go;
-                    slowest = m_speed;
+                    slowestTarget = go;
+                    slowest = speed;
                 }
             }
         }
-        return closest;
+        return slowestTarget;
     }
 
 
@@ -106,10 +106,10 @@ public class THcell : Token
                 // The current target is Targeted, so it is excluded from this search. The switch
                 // happens only for a strictly slower unclaimed one. Example: current 0.8,
                 // unclaimed 0.5 means switch; 0.8 against 0.8 means stay.
-                var minm = FindSlowestTarget("Macrophage").gameObject.GetComponent<Macrophage>().m_speed;
-                var nowm = mytarget.gameObject.GetComponent<Macrophage>().m_speed;
+                var slowestSpeed = FindSlowestTarget("Macrophage").gameObject.GetComponent<Macrophage>().m_speed;
+                var currentSpeed = mytarget.gameObject.GetComponent<Macrophage>().m_speed;
                 // 最遅のマクロファージより現在のターゲットが早いなら変更
-                if (minm < nowm)
+                if (slowestSpeed < currentSpeed)
                 {
                     mytarget.layer = LayerMask.NameToLayer("Default");
                     mytarget = FindSlowestTarget("Macrophage");

@@ -72,7 +72,7 @@ public class JobTests : GameTest
     {
         Enter("Easy");
         Engine.Run(1);
-        Assert.Equal(1, GameController.i);
+        Assert.Equal(1, GameController.burstCount);
         GameObject[] burst = GameObject.FindGameObjectsWithTag("Bacteria");
         Assert.Equal(3, burst.Length);
         Assert.All(burst, b => Assert.True(Mathf.Clamp(b.transform.position.x, -6.3f, 6.3f) == b.transform.position.x
