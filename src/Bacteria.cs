@@ -10,9 +10,8 @@ public class Bacteria : Token
 
     private void Start()
     {
-        float value = UnityEngine.Random.Range(0, 359);
-        float speed = 1f;
-        this.SetVelocity(value, speed);
+        float direction = UnityEngine.Random.Range(0, 359);
+        this.SetVelocity(direction, 1f);
     }
 
     private void FixedUpdate()

@@ -18,7 +18,7 @@ public class ButtonRanking : Token
     private IEnumerator GetScore()
     {
         yield return base.StartCoroutine(TimeUtil.WaitForSecondsIgnoreTimeScale(0.3f));
-        UnityEngine.Object.Instantiate((GameObject)Resources.Load("Prefabs/RankingUI"));
+        UnityEngine.Object.Instantiate(Resources.Load("Prefabs/RankingUI"));
         NCMBQuery<NCMBObject> query = new NCMBQuery<NCMBObject>("Score");
         // Only scores under 599 are listed. Sign-up stores 600, so accounts without a clear stay
         // off the board.
@@ -35,8 +35,8 @@ public class ButtonRanking : Token
             // as they are.
             for (int i = 1; i <= Math.Min(3, objList.Count); i++)
             {
-                GameObject.Find(string.Concat(new object[] { i, "Name" })).GetComponent<Text>().text = Convert.ToString(objList[i - 1]["Name"]);
-                GameObject.Find(string.Concat(new object[] { i, "Score" })).GetComponent<Text>().text = this.FormatScore(Convert.ToInt32(objList[i - 1]["Score"]));
+                GameObject.Find(i + "Name").GetComponent<Text>().text = Convert.ToString(objList[i - 1]["Name"]);
+                GameObject.Find(i + "Score").GetComponent<Text>().text = this.FormatScore(Convert.ToInt32(objList[i - 1]["Score"]));
             }
         });
         yield break;

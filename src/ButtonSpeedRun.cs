@@ -23,7 +23,7 @@ public class ButtonSpeedRun : Token
         }
         else
         {
-            UnityEngine.Object.Instantiate((GameObject)Resources.Load("Prefabs/LoginUI"));
+            UnityEngine.Object.Instantiate(Resources.Load("Prefabs/LoginUI"));
         }
         yield break;
     }

@@ -66,8 +66,8 @@ public class Dendriticcell : Token
         // cp and the ready flags are static and survive scene reloads, so a new game must reset
         // them here.
         Dendriticcell.cp = 0f;
-        this.BcellImage.fillAmount = (this.THcellImage.fillAmount = (this.MacrophageImage.fillAmount = (this.NeutrophilImage.fillAmount = 0f)));
-        Dendriticcell.sumBcell = (Dendriticcell.sumTHcell = (Dendriticcell.sumMacrophage = (Dendriticcell.sumNeutrophil = false)));
+        this.BcellImage.fillAmount = this.THcellImage.fillAmount = this.MacrophageImage.fillAmount = this.NeutrophilImage.fillAmount = 0f;
+        Dendriticcell.sumBcell = Dendriticcell.sumTHcell = Dendriticcell.sumMacrophage = Dendriticcell.sumNeutrophil = false;
         // Cooldown timers start full, so every cell becomes ready on the first frame.
         this.tNeutrophil = this.NeutrophilCoolTime;
         this.tMacrophage = this.MacrophageCoolTime;

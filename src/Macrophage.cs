@@ -39,7 +39,7 @@ public class Macrophage : Token
         }
         // closest stays null when no object has the tag, so callers must first check that at least
         // one exists.
-        return (Vector2)(closest.transform.position - this.transform.position);
+        return closest.transform.position - this.transform.position;
     }
 
     void FixedUpdate()

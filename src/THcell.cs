@@ -106,8 +106,8 @@ public class THcell : Token
                 // The current target is Targeted, so it is excluded from this search. The switch
                 // happens only for a strictly slower unclaimed one. Example: current 0.8,
                 // unclaimed 0.5 means switch; 0.8 against 0.8 means stay.
-                var slowestSpeed = FindSlowestTarget("Macrophage").gameObject.GetComponent<Macrophage>().m_speed;
-                var currentSpeed = mytarget.gameObject.GetComponent<Macrophage>().m_speed;
+                var slowestSpeed = FindSlowestTarget("Macrophage").GetComponent<Macrophage>().m_speed;
+                var currentSpeed = mytarget.GetComponent<Macrophage>().m_speed;
                 // 最遅のマクロファージより現在のターゲットが早いなら変更
                 if (slowestSpeed < currentSpeed)
                 {

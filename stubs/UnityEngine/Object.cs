@@ -57,8 +57,6 @@ namespace UnityEngine
 
         public Transform transform { get; private set; }
 
-        public GameObject gameObject => this;
-
         public T AddComponent<T>() where T : Component, new()
         {
             T component = new T { gameObject = this };
