@@ -2,8 +2,8 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>One test for each job in the jobs list, in its order.</summary>
-public class JobTests : GameTest
+/// <summary>One short test for each thing the game does, from the title to the sound.</summary>
+public class FeatureTests : GameTest
 {
     [Fact]
     public void DifficultyFromTheTitle()
